@@ -350,6 +350,12 @@ public class CameraMovementSnapV2 : MonoBehaviour
                 transform.position = position;
 
             }
+            // released and snapping: ease to the active slide, from startTime on, at snapspeed
+            if (!touchdown && snap_slides)
+            {
+                position = new Vector3(Mathf.SmoothStep(transform.position.x, activeSlidePosition.x, (Time.time - startTime) * snapspeed), transform.position.y, transform.position.z);
+                transform.position = position;
+            }
 
             // Normalised position, 0 at the first slide and 1 at the last. External navigation
             // writes it back while navigating is true.

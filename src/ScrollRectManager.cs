@@ -147,11 +147,9 @@ public class ScrollRectManager : MonoBehaviour
                 if (content.localPosition.x > 0)
                 {
                     //Left
-                    i = Mathf.RoundToInt(content.localPosition.x / (distance)) + 1;
+                    i = Mathf.RoundToInt(content.localPosition.x / (distance));
 
-                    // For 5 buttons at 180, content x 360 gives i = 2 + 1 = 3 and index 2 - 3 =
-                    // -1, so the indexes here depend on the sign and offset rules and may fall
-                    // outside the array near the ends.
+                    // For 5 buttons at 180, content x 360 gives i = 2 and index 2 - 2 = 0.
                     i = Mathf.RoundToInt(buttons.Length / 2) - Mathf.Abs(i);
 
                     buttons[i].onClick.Invoke();
@@ -159,7 +157,7 @@ public class ScrollRectManager : MonoBehaviour
                 else
                 {
                     //Right
-                    i = Mathf.RoundToInt(content.localPosition.x / (distance)) + 1;
+                    i = Mathf.RoundToInt(content.localPosition.x / (distance));
 
                     i = Mathf.RoundToInt(buttons.Length / 2) + Mathf.Abs(i);
 
