@@ -19,7 +19,10 @@ public abstract class AppTest : IDisposable
     protected string ServerFolder => Path.Combine(root, "server/services/Client_Company/App/v3");
     protected string Local => Path.Combine(root, "data/v3");
 
-    protected AppTest()
+    protected AppTest() => FreshStart();
+
+    /// <summary>The app starts anew on the same device: the folders stay.</summary>
+    protected void FreshStart()
     {
         Player.Reset();
         ManageDownloads.currentHtml = ManageDownloads.Html.Loader;
