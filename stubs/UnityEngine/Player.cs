@@ -94,16 +94,17 @@ namespace UnityEngine
             for (int i = 0; i < maxFrames && !condition(); i++)
             {
                 Frame();
-                if (i % 60 == 59)
-                {
-                    System.Threading.Thread.Sleep(1);
-                }
             }
             return condition();
         }
 
         public static void Frame()
         {
+            // A download over the network takes real time: the frame gives it some.
+            if (WWW.inFlight > 0)
+            {
+                System.Threading.Thread.Sleep(2);
+            }
             frameCount++;
             Time.time += frameTime;
             foreach (Component c in LiveComponents().Where(c => !c.started))

@@ -11,6 +11,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        internal static int inFlight;
         readonly int madeInFrame = Player.frameCount;
         readonly Task<byte[]> download;
         byte[] data = new byte[0];
@@ -29,13 +30,21 @@ namespace UnityEngine
 
         static async Task<byte[]> Fetch(string url)
         {
-            using (HttpResponseMessage response = await client.GetAsync(url))
+            System.Threading.Interlocked.Increment(ref inFlight);
+            try
             {
-                if (!response.IsSuccessStatusCode)
+                using (HttpResponseMessage response = await client.GetAsync(url))
                 {
-                    throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        throw new HttpRequestException((int)response.StatusCode + " " + response.ReasonPhrase);
+                    }
+                    return await response.Content.ReadAsByteArrayAsync();
                 }
-                return await response.Content.ReadAsByteArrayAsync();
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref inFlight);
             }
         }
 
