@@ -32,7 +32,6 @@ public class UniWebView : MonoBehaviour
     public event MessageReceivedDelegate OnMessageReceived;
 
     public string Url { get; private set; }
-    public bool Shown { get; private set; }
     public readonly List<string> scripts = new List<string>();
 
     public void Load(string url)
@@ -47,7 +46,8 @@ public class UniWebView : MonoBehaviour
         }
     }
 
-    public void Show() => Shown = true;
+    // The stand-in draws no page, so showing it changes nothing.
+    public void Show() { }
 
     public void EvaluateJavaScript(string script) => scripts.Add(script);
 }

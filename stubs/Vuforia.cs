@@ -18,15 +18,15 @@ namespace Vuforia
         readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 
         public string TrackableName => trackableName;
-        public Status CurrentStatus { get; private set; } = Status.NO_POSE;
+        Status status = Status.NO_POSE;
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Add(handler);
 
         /// <summary>The camera finds, tracks or loses the marker.</summary>
         public void SetStatus(Status newStatus)
         {
-            Status previous = CurrentStatus;
-            CurrentStatus = newStatus;
+            Status previous = status;
+            status = newStatus;
             foreach (ITrackableEventHandler handler in handlers.ToArray())
             {
                 handler.OnTrackableStateChanged(previous, newStatus);

@@ -170,7 +170,7 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
 
         public Vector2 sizeDelta;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        internal Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
