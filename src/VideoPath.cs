@@ -7,7 +7,7 @@ using UnityEngine.Video;
 /// </summary>
 public class VideoPath : MonoBehaviour
 {
-    [SerializeField] private string videoFile = "Videos/video.mp4";
+    [SerializeField] private string videoFile;
 
     private VideoPlayer videoPlayer;
 

@@ -151,6 +151,10 @@ public class UiTests : AppTest
 
         Player.RunSeconds(6);
         Assert.Equal((0, 0f), (camera.activeSlide, X()));
+
+        Player.SetScreen(1080, 1920, 420, DeviceOrientation.Portrait);
+        Player.RunSeconds(1.1f);
+        Assert.Equal(("m", 1080f / 1920f), (camera.responsiveBreakPoint, camera.screenAspect));
     }
 
     [Fact]
