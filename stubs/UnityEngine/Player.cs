@@ -35,6 +35,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> toDestroy = new List<Object>();
         static List<GameObject> building;
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         /// <summary>Clears every object, scene, setting and clock, as a fresh start of the app.</summary>
@@ -144,24 +145,26 @@ namespace UnityEngine
         {
             foreach (Component c in LiveComponents())
             {
-                if (c.live && !c.destroyed)
-                {
-                    Send(c, message);
-                }
+                Send(c, message);
             }
         }
 
+        /// <summary>The script's parameterless method of that name, looked up once a type.</summary>
         internal static MethodInfo Method(Type type, string name)
         {
-            for (; type != null && type != typeof(Component); type = type.BaseType)
+            if (methods.TryGetValue((type, name), out MethodInfo found))
             {
-                MethodInfo method = type.GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
-                if (method != null)
+                return found;
+            }
+            for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
+            {
+                found = t.GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
+                if (found != null)
                 {
-                    return method;
+                    break;
                 }
             }
-            return null;
+            return methods[(type, name)] = found;
         }
 
         /// <summary>Calls the script's message; an exception is logged and the frame goes on, as in Unity.</summary>
