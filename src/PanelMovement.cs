@@ -61,7 +61,7 @@ public class PanelMovement : MonoBehaviour
             if(panel == PanelFormat.Fullscreen)
             {
                 offsetY = canvasScaler.referenceResolution.y;
-                panelTransform.offsetMax = new Vector2(0, offsetY);
+                panelTransform.offsetMin = new Vector2(0, offsetY);
             }
             else if (panel == PanelFormat.GivenPercent)
             {
@@ -153,6 +153,10 @@ public class PanelMovement : MonoBehaviour
         else if (direction == MovementDirection.LeftRight)
         {
             if (panel == PanelFormat.Fullscreen)
+            {
+                panelTransform.offsetMax = new Vector2(Mathf.SmoothStep(panelTransform.offsetMax.x, 0, movementSpeed), 0);
+            }
+            else if (panel == PanelFormat.GivenPercent)
             {
                 panelTransform.offsetMax = new Vector2(Mathf.SmoothStep(panelTransform.offsetMax.x, 0, movementSpeed), 0);
             }

@@ -67,8 +67,10 @@ public class ReadXmlContent : MonoBehaviour
             }
         }
 
-        // The version file goes last, so the device's copy says that all content is there.
+        // The version file goes last, so the device's copy says that all content is there. It counts
+        // in filenameList too, as DownloadStuff's percent takes that as the whole run.
         newStuff.Add(InfoHub.fileName);
+        filenameList.Add(InfoHub.fileName);
         downloadStuff.stuffToDownload = newStuff;
         StartCoroutine(downloadStuff.DownloadContent());
     }

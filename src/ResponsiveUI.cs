@@ -30,8 +30,8 @@ public class ResponsiveUI : MonoBehaviour
         mainCamScr = GameObject.FindGameObjectWithTag("MainCamera").transform.GetComponent<CameraMovementSnapV2>();
         foreach (Transform child in GetComponent<RectTransform>())
         {
-            // World positions are stored here, and the TopLeft branch reassigns world position
-            // from them.
+            // World positions are stored here, and the TopLeft and TopRight branches reassign world
+            // position from them.
             childObjects.Add(child.gameObject, child.position);
         }
         startPos = GetComponent<RectTransform>().localPosition;
@@ -90,7 +90,7 @@ public class ResponsiveUI : MonoBehaviour
             {
                 if (zMultiplyerFix.Count > tempvar)
                 {
-                    GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[tempvar] * aspectCorrection), 0, 0);
+                    child.Key.GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[tempvar] * aspectCorrection), 0, 0);
                 }
                 tempvar++;
 

@@ -121,6 +121,8 @@ public class SetUI : MonoBehaviour
         //Get the full diagonal number of pixels on the device to divide it by the dpi and get the amount of inches
              // 2560 pixels / 300 pixels = 8,33 pixels per inch = Screen size is 8.33 inches
         deviceInch = pythagoras / Screen.dpi;
+        physicalSizeX = Screen.width / Screen.dpi;
+        physicalSizeY = Screen.height / Screen.dpi;
 
         //Declar the UI size depending on the calculated inches of the screen
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,8 +24,15 @@ public class DownloadTests : AppTest
         ServeContent();
         Assert.Equal(LoaderUrl, FirstPage());
         Assert.True(File.Exists(LoaderUrl));
-        Assert.True(Player.RunUntil(() => View.scripts.Any(s => s.StartsWith("SetProgress("))));
+        UniWebView loader = View;
+        Assert.True(Player.RunUntil(() => loader.scripts.Any(s => s.StartsWith("SetProgress("))));
         Assert.True(AppScenes.Settle());
+        // The lists' own run has no listed files yet; the files' run counts 9 listed files and the
+        // version file, so the page's percent starts at 0 and rises with each file.
+        float[] percents = loader.scripts.Where(s => s.StartsWith("SetProgress(")).Select(s => float.Parse(s[12..^1], CultureInfo.InvariantCulture))
+            .Where(float.IsFinite).ToArray();
+        Assert.True(percents[0] == 0 && percents.Zip(percents[1..]).All(p => p.First < p.Second), string.Join(" ", percents));
+        Assert.Equal(90, percents[^1], 2);
 
         foreach (string file in new[] { "html.xml", "androidBasicBundles.xml", "videos_EN_.xml", "HTML/EN_index.html",
             "AssetBundles/Android/carsbundle", "Videos/cars.mp4", "current_html.xml", "current_videos_EN_.xml" })

@@ -54,6 +54,12 @@ public class StartUpTests : AppTest
         InfoHub.langShortCodes.Clear();
         Application.systemLanguage = SystemLanguage.French;
         Start(Host);
+        Assert.Equal((1, "DE_"), (PlayerPrefs.GetInt("Language"), InfoHub.currentLangShortCode));
+
+        // A new device.
+        Directory.Delete(Path.Combine(root, "data"), true);
+        InfoHub.langShortCodes.Clear();
+        Start(Host);
         Assert.Equal((0, "EN_"), (PlayerPrefs.GetInt("Language"), InfoHub.currentLangShortCode));
     }
 }

@@ -39,6 +39,7 @@ public class UiTests : AppTest
             Assert.Equal((device.Item6, device.Item7), (SetUI.deviceRatio, SetUI.border));
             Assert.Contains("DPI = " + device.Item3, info.text);
             Assert.Contains("Resolution = " + device.Item1 + " x " + device.Item2 + " @ 60Hz", info.text);
+            Assert.EndsWith("Physical size = X: " + device.Item1 / device.Item3 + " Y: " + device.Item2 / device.Item3, info.text);
             Assert.Equal(device.Item4 == DeviceOrientation.Portrait ? SetUI.DeviceRotation.Portrait : SetUI.DeviceRotation.Landscape, SetUI.currentRotation);
         }
     }
@@ -160,15 +161,17 @@ public class UiTests : AppTest
     [Fact]
     public void ResponsiveScriptsFollowTheCamerasBreakpointAndAspect()
     {
-        RectTransform panel = null, item = null;
+        RectTransform panel = null, child = null, item = null;
         CanvasScaler canvas = null;
         Load(2560, 1080, 96, DeviceOrientation.LandscapeLeft, () =>
         {
             Make("Main Camera", null, typeof(CameraMovementSnapV2)).tag = "MainCamera";
             panel = Make("Panel", null, typeof(RectTransform)).GetComponent<RectTransform>();
             panel.localPosition = new Vector3(100, 50, 0);
-            Make("Child", panel, typeof(RectTransform));
-            panel.gameObject.AddComponent<ResponsiveUI>();
+            child = Make("Child", panel, typeof(RectTransform)).GetComponent<RectTransform>();
+            ResponsiveUI responsive = panel.gameObject.AddComponent<ResponsiveUI>();
+            responsive.pieceType = ResponsiveUI.PieceType.TopRight;
+            responsive.zMultiplyerFix = new List<float> { 0.5f };
             canvas = Add<CanvasScaler>("Canvas");
             canvas.referenceResolution = new Vector2(1920, 1080);
             item = Make("Item", canvas.transform, typeof(RectTransform)).GetComponent<RectTransform>();
@@ -179,7 +182,9 @@ public class UiTests : AppTest
 
         float aspect = 2560f / 1080f;
         Assert.Equal(1 / (1.05f * 1.05f), panel.localScale.x, 4);
-        Assert.Equal(100 - ((aspect - 1.778f) * 2.2f * 116 + (aspect - 1.778f) * -200), panel.localPosition.x, 2);
+        float correction = (aspect - 1.778f) * 2.2f * 116 + (aspect - 1.778f) * -200;
+        Assert.Equal(100 - correction, panel.localPosition.x, 2);
+        Assert.Equal(0.5f * correction, child.position.x, 2);
         float scale = 1 / (1.05f * 1.05f) + (aspect - 1.778302f) / 2;
         Assert.Equal(1920 * scale, canvas.referenceResolution.x, 2);
         Assert.Equal(200 * scale, item.anchoredPosition.x, 2);
@@ -193,11 +198,12 @@ public class UiTests : AppTest
         {
             (PanelMovement.MovementDirection.BotTop, PanelMovement.PanelFormat.Fullscreen, top, -1080f, 0f),
             (PanelMovement.MovementDirection.BotTop, PanelMovement.PanelFormat.GivenPercent, top, -1080f, -648f),
-            (PanelMovement.MovementDirection.TopBot, PanelMovement.PanelFormat.Fullscreen, bottom, 0f, 0f),
+            (PanelMovement.MovementDirection.TopBot, PanelMovement.PanelFormat.Fullscreen, bottom, 1080f, 0f),
             (PanelMovement.MovementDirection.TopBot, PanelMovement.PanelFormat.GivenPercent, bottom, 1080f, 648f),
             (PanelMovement.MovementDirection.RightLeft, PanelMovement.PanelFormat.Fullscreen, right, -1920f, 0f),
             (PanelMovement.MovementDirection.RightLeft, PanelMovement.PanelFormat.GivenPercent, right, -1920f, -1152f),
             (PanelMovement.MovementDirection.LeftRight, PanelMovement.PanelFormat.Fullscreen, right, 1920f, 0f),
+            (PanelMovement.MovementDirection.LeftRight, PanelMovement.PanelFormat.GivenPercent, right, 768f, 0f),
         })
         {
             PanelMovement movement = null;

@@ -1,7 +1,10 @@
 // Stand-in for the device and player services of Unity: Screen, Input, Application, Time,
-// PlayerPrefs (kept in memory for one run), Debug (writes to standard output), the yield
-// instructions and the script attributes. The host sets the device's values.
+// PlayerPrefs (kept in PlayerPrefs.json in persistentDataPath, read back on a later start), Debug
+// (writes to standard output), the yield instructions and the script attributes. The host sets
+// the device's values.
 using System;
+using System.Collections.Generic;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -66,13 +69,24 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        internal static readonly System.Collections.Generic.Dictionary<string, object> prefs = new System.Collections.Generic.Dictionary<string, object>();
+        static string FilePath => System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static int GetInt(string key) => prefs.TryGetValue(key, out object v) && v is int i ? i : 0;
-        public static string GetString(string key) => prefs.TryGetValue(key, out object v) && v is string s ? s : "";
-        public static void SetInt(string key, int value) => prefs[key] = value;
-        public static void SetString(string key, string value) => prefs[key] = value;
+        static Dictionary<string, JsonElement> Read() => System.IO.File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+
+        static void Set(string key, object value)
+        {
+            Dictionary<string, JsonElement> prefs = Read();
+            prefs[key] = JsonSerializer.SerializeToElement(value);
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
+        }
+
+        public static bool HasKey(string key) => Read().ContainsKey(key);
+        public static int GetInt(string key) => Read().TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : 0;
+        public static string GetString(string key) => Read().TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetString(string key, string value) => Set(key, value);
     }
 
     public static class Debug

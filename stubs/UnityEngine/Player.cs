@@ -51,7 +51,6 @@ namespace UnityEngine
             building = null;
             frameCount = 0;
             Time.time = 0;
-            PlayerPrefs.prefs.Clear();
             SceneManager.Clear();
             AssetBundles.AssetBundleManager.loaded.Clear();
             Input.mousePosition = Vector3.zero;
