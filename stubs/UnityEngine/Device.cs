@@ -69,22 +69,27 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
+        static Dictionary<string, JsonElement> prefs;
+
         static string FilePath => System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        static Dictionary<string, JsonElement> Read() => System.IO.File.Exists(FilePath)
+        /// <summary>The values, read back from the device's file on the first use after a start.</summary>
+        static Dictionary<string, JsonElement> Prefs => prefs ??= System.IO.File.Exists(FilePath)
             ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+
+        /// <summary>A start of the app: the values are read from the device again on their next use.</summary>
+        internal static void Forget() => prefs = null;
 
         static void Set(string key, object value)
         {
-            Dictionary<string, JsonElement> prefs = Read();
-            prefs[key] = JsonSerializer.SerializeToElement(value);
+            Prefs[key] = JsonSerializer.SerializeToElement(value);
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             System.IO.File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
         }
 
-        public static bool HasKey(string key) => Read().ContainsKey(key);
-        public static int GetInt(string key) => Read().TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : 0;
-        public static string GetString(string key) => Read().TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
+        public static bool HasKey(string key) => Prefs.ContainsKey(key);
+        public static int GetInt(string key) => Prefs.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : 0;
+        public static string GetString(string key) => Prefs.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
     }

@@ -38,7 +38,10 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        /// <summary>Clears every object, scene, setting and clock, as a fresh start of the app.</summary>
+        /// <summary>
+        /// Clears every object, scene and clock, as a fresh start of the app; PlayerPrefs are read
+        /// from the device again.
+        /// </summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList())
@@ -51,6 +54,7 @@ namespace UnityEngine
             building = null;
             frameCount = 0;
             Time.time = 0;
+            PlayerPrefs.Forget();
             SceneManager.Clear();
             AssetBundles.AssetBundleManager.loaded.Clear();
             Input.mousePosition = Vector3.zero;
