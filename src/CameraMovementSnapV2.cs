@@ -329,7 +329,8 @@ public class CameraMovementSnapV2 : MonoBehaviour
     {
         if (!navigating)
         {
-            Vector3 speed = new Vector3(dragspeedX, 0f, 0f);
+            // dragspeedX has the opposite sign of the mouse motion, so it is turned like the drag.
+            Vector3 speed = new Vector3(-dragspeedX * invertXValue, 0f, 0f);
             // released and not snapping
             if (!touchdown && !snap_slides)
             {
@@ -383,8 +384,8 @@ public class CameraMovementSnapV2 : MonoBehaviour
         if (Time.realtimeSinceStartup - lastclicktime > screensaver_delay && screensaver_back_to_slide)
         {
             Debug.Log("SCREENSAVER");
-            // Used as an index into SlidexValues without a range check.
-            activeSlide = PlayerPrefs.GetInt("screenSaverSlide");
+            // Clamped as in Start, because the stored value may exceed the current array length.
+            activeSlide = Mathf.Clamp(PlayerPrefs.GetInt("screenSaverSlide"), 0, SlidexValues.Length - 1);
             activeSlidePosition = new Vector3(SlidexValues[activeSlide], transform.position.y, transform.position.z);
             lastclicktime = Time.realtimeSinceStartup;
 

@@ -156,6 +156,7 @@ public class DownloadStuff : MonoBehaviour
                 }
                 yield return new WaitForSeconds(5);
                 StartCoroutine(DownloadContent());
+                yield break;
             }
 
             //Increments the currentNumber variable, if the downloads are completed it invokes the event

@@ -287,9 +287,12 @@ public class InfoHub : MonoBehaviour
 
     public static string GetLocalAssetBundles()
     {
-        // Bundles sit in an Android subfolder of the current version folder. Found names are added
-        // to the static lists without clearing them first, so earlier entries stay.
+        // Bundles sit in an Android subfolder of the current version folder. The static lists are
+        // cleared first, so each call lists only what is there now.
         string AssetBundlePath = localPath + "AssetBundles/Android/";
+        bundleNames.Clear();
+        sceneNames.Clear();
+        imageNames.Clear();
 
         DirectoryInfo info = new DirectoryInfo(AssetBundlePath);
 

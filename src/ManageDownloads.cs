@@ -100,6 +100,11 @@ public class ManageDownloads : MonoBehaviour
         ReadXmlContent.FinishedAllDls -= FinishedDownloadingAllContent;
     }
 
+    private void OnDestroy()
+    {
+        DownloadStuff.FinishedDl -= TryLoadMenu;
+    }
+
     private void TryLoadMenu()
     {
         // The currentHtml check stops each finished download from reloading a menu that is already

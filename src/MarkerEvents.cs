@@ -40,9 +40,8 @@ public class MarkerEvents : MonoBehaviour, ITrackableEventHandler
         {
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
 
-            // The events are raised without a null check, so each must have a subscriber before
-            // the first state change or it throws.
-            TrackingOn();
+            // An event with no subscriber yet is skipped, and the flag is still set.
+            TrackingOn?.Invoke();
             tracking = true;
         }
         else if (previousStatus == TrackableBehaviour.Status.TRACKED &&
@@ -50,12 +49,12 @@ public class MarkerEvents : MonoBehaviour, ITrackableEventHandler
         {
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
 
-            TrackingOff();
+            TrackingOff?.Invoke();
             tracking = false;
         }
         else
         {
-            TrackingOff();
+            TrackingOff?.Invoke();
             tracking = false;
         }
     }

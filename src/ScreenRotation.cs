@@ -39,14 +39,13 @@ public class ScreenRotation : MonoBehaviour
         if (Input.deviceOrientation == DeviceOrientation.Portrait || Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown)
         {
             Debug.Log("Portrait MODUS");
-            // Invoking with no subscriber throws, so at least one listener must be attached for
-            // each event.
-            PortraitTrigger();
+            // An event with no subscriber is skipped.
+            PortraitTrigger?.Invoke();
         }
         else if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft || Input.deviceOrientation == DeviceOrientation.LandscapeRight)
         {
             Debug.Log("Landscape MODUS");
-            LandscapeTrigger();
+            LandscapeTrigger?.Invoke();
         }
     }
 }

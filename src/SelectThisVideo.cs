@@ -39,8 +39,9 @@ public class SelectThisVideo : MonoBehaviour
 
     private void MarkerLost()
     {
-        // After a loss ShareCanvas has no video, and its buttons throw until a marker is found
-        // again.
-        shareCanvas.vidScript = null;
+        // Only this marker's own video is taken back: another marker found since keeps the buttons.
+        // With no video left, ShareCanvas's buttons throw until a marker is found again.
+        if (shareCanvas.vidScript == videoScript)
+            shareCanvas.vidScript = null;
     }
 }

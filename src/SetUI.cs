@@ -283,11 +283,11 @@ public class SetUI : MonoBehaviour
             deviceInfo.text = "DPI = " + deviceDpi + Environment.NewLine + "Resolution = " + deviceResolution + Environment.NewLine + "Ratio = " + deviceRatio + " ("+ currentRatio + ")" + Environment.NewLine + "Physical size = X: " + physicalSizeX + " Y: " + physicalSizeY;
 
         //Sets the border size of the device
-        if (deviceSize == DeviceSize.SmartphoneM)
+        if (deviceSize == DeviceSize.SmartphoneS || deviceSize == DeviceSize.SmartphoneM || deviceSize == DeviceSize.SmartphoneL)
         {
             border = borderSmartphone;
         }
-        else if(deviceSize == DeviceSize.TabletM)
+        else if(deviceSize == DeviceSize.TabletS || deviceSize == DeviceSize.TabletM || deviceSize == DeviceSize.TabletL)
         {
             border = borderTablet;
         }

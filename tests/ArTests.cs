@@ -90,12 +90,18 @@ public class ArTests : AppTest
 
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
         Assert.Equal(new[] { "Drive" }, car.triggers);
+
+        MarkerEvents unheard = AppScenes.Make("Unheard", null, typeof(TrackableBehaviour), typeof(MarkerEvents)).GetComponent<MarkerEvents>();
+        Player.Frame();
+        unheard.GetComponent<TrackableBehaviour>().SetStatus(TrackableBehaviour.Status.TRACKED);
+        Assert.True(unheard.tracking);
     }
 
     [Fact]
     public void TheMarkersVideoPlaysThroughTheSharedButtons()
     {
         Open("carsbundle", "carsScene");
+        GameObject play = GameObject.Find("PlayButton");
         Find<TrackableBehaviour>("Marker").SetStatus(TrackableBehaviour.Status.TRACKED);
         Player.Frame();
 
@@ -121,5 +127,15 @@ public class ArTests : AppTest
 
         Find<TrackableBehaviour>("Marker").SetStatus(TrackableBehaviour.Status.NO_POSE);
         Assert.Null(share.vidScript);
+
+        // A second marker found after the first keeps the buttons when the first is lost.
+        GameObject second = AppScenes.Make("Marker2", null, typeof(TrackableBehaviour), typeof(MarkerEvents), typeof(VideoPlayer), typeof(VideoPath));
+        second.AddComponent<SelectThisVideo>().Set("shareCanvas", share)
+            .Set("playButton", play).Set("pauseButton", GameObject.Find("PauseButton"));
+        Player.Frame();
+        Find<TrackableBehaviour>("Marker").SetStatus(TrackableBehaviour.Status.TRACKED);
+        second.GetComponent<TrackableBehaviour>().SetStatus(TrackableBehaviour.Status.TRACKED);
+        Find<TrackableBehaviour>("Marker").SetStatus(TrackableBehaviour.Status.NO_POSE);
+        Assert.Equal(second.GetComponent<VideoPath>(), share.vidScript);
     }
 }

@@ -15,6 +15,7 @@ public class MenuCallTests : AppTest
     public void GetLocalAssetBundlesXmlsAndXmlsOnHardrive()
     {
         Tap("uniwebview://GetLocalAssetBundles");
+        Tap("uniwebview://GetLocalAssetBundles");
         Tap("uniwebview://GetLocalXmls");
         Tap("uniwebview://XmlsOnHardrive");
 

@@ -25,7 +25,9 @@ public class UiTests : AppTest
     public void SetUIClassifiesPhoneAndTablet()
     {
         foreach (var device in new[] { (1080, 1920, 420f, DeviceOrientation.Portrait, "Smartphone M", SetUI.DeviceAspectRatio.Widescreen, 10f),
-                                       (2048, 1536, 264f, DeviceOrientation.LandscapeLeft, "Tablet M", SetUI.DeviceAspectRatio.ClassicTv, 20f) })
+                                       (1536, 2048, 326f, DeviceOrientation.Portrait, "Tablet S", SetUI.DeviceAspectRatio.ClassicTv, 20f),
+                                       (2048, 1536, 264f, DeviceOrientation.LandscapeLeft, "Tablet M", SetUI.DeviceAspectRatio.ClassicTv, 20f),
+                                       (1440, 2560, 490f, DeviceOrientation.Portrait, "Smartphone L", SetUI.DeviceAspectRatio.Widescreen, 10f) })
         {
             Text info = null, size = null;
             Load(device.Item1, device.Item2, device.Item3, device.Item4, () =>
@@ -152,10 +154,19 @@ public class UiTests : AppTest
 
         Player.RunSeconds(6);
         Assert.Equal((0, 0f), (camera.activeSlide, X()));
+        PlayerPrefs.SetInt("screenSaverSlide", 9);
+        Player.RunSeconds(6);
+        Assert.Equal((4, 5464f), (camera.activeSlide, X()));
 
         Player.SetScreen(1080, 1920, 420, DeviceOrientation.Portrait);
         Player.RunSeconds(1.1f);
         Assert.Equal(("m", 1080f / 1920f), (camera.responsiveBreakPoint, camera.screenAspect));
+
+        // Without snapping and with invertX off, the camera runs on after the release the way it was dragged.
+        Load(1920, 1080, 96, DeviceOrientation.LandscapeLeft, () => camera = Make("Free Camera").AddComponent<CameraMovementSnapV2>().Set("snap_slides", false));
+        Drag(1000, 1100);
+        Release(1200);
+        Assert.True(X() > 200, "x " + X());
     }
 
     [Fact]

@@ -71,6 +71,7 @@ namespace UnityEngine
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
         /// <summary>Eases between from and to by t (clamped to 0..1) along 3t² - 2t³.</summary>
