@@ -255,26 +255,26 @@ public class CameraMovementSnapV2 : MonoBehaviour
 
                         for (int i = 0; i < SlidexValues.Length; i++)
                         {
-                            float temp = Mathf.Abs(transform.position.x - SlidexValues[i]);
+                            float distanceToSlide = Mathf.Abs(transform.position.x - SlidexValues[i]);
                             // When the camera has nearly stopped, the current slide's distance is
                             // multiplied by 7. This makes a slow drag favour moving to a neighbour
                             // over springing back.
                             if (oldactiveslide == i && Mathf.Abs(cameraspeed) < 1)
                             {
-                                temp = temp * 7;
+                                distanceToSlide = distanceToSlide * 7;
                             }
 
                             // The >= lets a later slide win a tie. The range check skips the
                             // search entirely when the camera sits at or beyond either end, which
                             // leaves activeSlide unchanged.
-                            if (find_closest_slide_pos >= temp)
+                            if (find_closest_slide_pos >= distanceToSlide)
                             {
                                 if (transform.position.x > SlidexValues[0])
                                 {
 
                                     if (transform.position.x < SlidexValues[SlidexValues.Length - 1])
                                     {
-                                        find_closest_slide_pos = temp;
+                                        find_closest_slide_pos = distanceToSlide;
                                         activeSlide = i;
                                         Debug.Log("SET CLOSEST SLIDE POSITION");
                                         activeSlidePosition = new Vector3(SlidexValues[activeSlide], transform.position.y, transform.position.z);
@@ -408,12 +408,12 @@ public class CameraMovementSnapV2 : MonoBehaviour
         // slide within one index of the active one is enabled.
         if (activeSlide != oldslide)
         {
-            int tempVar = SlidexValues.Length - Slides.Length;
+            int unpairedPositions = SlidexValues.Length - Slides.Length;
             for (int i = 0; i < Slides.Length; i++)
             {
-                // tempVar / 2 is integer division. For example, 17 positions and 15 slides give an
+                // unpairedPositions / 2 is integer division. For example, 17 positions and 15 slides give an
                 // offset of 1, so Slides[0] pairs with slide 1.
-                if (Mathf.Abs(activeSlide - (i + Mathf.RoundToInt(tempVar / 2))) < 2)
+                if (Mathf.Abs(activeSlide - (i + Mathf.RoundToInt(unpairedPositions / 2))) < 2)
                 {
                     Slides[i].SetActive(true);
                 }

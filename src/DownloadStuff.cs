@@ -119,7 +119,7 @@ public class DownloadStuff : MonoBehaviour
             // Overall percent across filenameList, counting entries not in stuffToDownload as
             // already done. With 10 listed, 4 to fetch, currentNumber 1 and file progress 0.5: (6
             // + 1.5) / 10 * 100 = 75.
-            percentXml = ((((float)(readXmlContent.filenameList.Count - stuffToDownload.Count) + ((float)currentNumber + percentFile)) / readXmlContent.filenameList.Count) * 100);
+            percentXml = (readXmlContent.filenameList.Count - stuffToDownload.Count + (currentNumber + percentFile)) / readXmlContent.filenameList.Count * 100;
             yield return new WaitForEndOfFrame();   
         }
         yield return www;

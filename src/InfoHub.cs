@@ -135,7 +135,7 @@ public class InfoHub : MonoBehaviour
         Debug.Log("URL PATH IS: " + urlPath);
         Debug.Log("Local path is: " + localPath);
 
-        Screen.sleepTimeout = (SleepTimeout.NeverSleep);
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Debug.Log(langShortCodes[PlayerPrefs.GetInt("Language")]);
 
@@ -303,9 +303,7 @@ public class InfoHub : MonoBehaviour
             //Getting all the files inside the path of Asset Bundles
             for (int i = 0; i < files.Length; i++)
             {
-                string lookHere = files[i].Name;
-
-                bundleNames.Add(lookHere);
+                bundleNames.Add(files[i].Name);
             }
         }
         catch(System.Exception e)
@@ -320,25 +318,25 @@ public class InfoHub : MonoBehaviour
         // forward would skip the entry after it. The loop ends after a full pass removes nothing.
         while (!manualCleanUp)
         {
-            bool notGood = true;
+            bool nothingRemoved = true;
             for (int k = 0; k < bundleNames.Count; k++)
             {
                 //Get rid of the "Android" manifest bundle which is in the file list by default
                 if (bundleNames[k].StartsWith("Android"))
                 {
                     bundleNames.Remove(bundleNames[k]);
-                    notGood = false;
+                    nothingRemoved = false;
                     break;
                 }
                 //Get rid of file that is not bundle
                 else if(bundleNames[k].EndsWith("manifest"))
                 {
                     bundleNames.Remove(bundleNames[k]);
-                    notGood = false;
+                    nothingRemoved = false;
                     break;
                 }
             }
-            manualCleanUp = notGood;
+            manualCleanUp = nothingRemoved;
         }
 
         //setting file strings to create a useful string for UniWebView javascript function
@@ -545,8 +543,6 @@ public class InfoHub : MonoBehaviour
 
     public static void DeleteDownloadedFiles()
     {
-        string delWhat = Application.persistentDataPath;
-
         // Removes only the current version folder. Reloading scene 0 runs Awake again, which
         // recreates the folder and checks the version afresh.
         if (Directory.Exists(Application.persistentDataPath + "/v" + currentVersion))

@@ -68,7 +68,7 @@ public class ResponsiveUI : MonoBehaviour
 
         if(setPosition)
         {
-        int tempvar = 0;
+        int childIndex = 0;
         transform.localPosition = startPos- new Vector3(aspectCorrection, 0, 0);
         if (pieceType == PieceType.TopLeft)
         {
@@ -76,11 +76,11 @@ public class ResponsiveUI : MonoBehaviour
             {
                 // Only children with a matching zMultiplyerFix entry move. Entries follow
                 // dictionary order, which need not match hierarchy order.
-                if (zMultiplyerFix.Count > tempvar)
+                if (zMultiplyerFix.Count > childIndex)
                 {
-                    child.Key.GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[tempvar] * aspectCorrection), 0, 0);
+                    child.Key.GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[childIndex] * aspectCorrection), 0, 0);
                 }
-                tempvar++;
+                childIndex++;
 
             }
         }
@@ -88,11 +88,11 @@ public class ResponsiveUI : MonoBehaviour
         {
             foreach (var child in childObjects)
             {
-                if (zMultiplyerFix.Count > tempvar)
+                if (zMultiplyerFix.Count > childIndex)
                 {
-                    child.Key.GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[tempvar] * aspectCorrection), 0, 0);
+                    child.Key.GetComponent<RectTransform>().position = child.Value + new Vector3((zMultiplyerFix[childIndex] * aspectCorrection), 0, 0);
                 }
-                tempvar++;
+                childIndex++;
 
             }
         }

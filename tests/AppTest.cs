@@ -55,7 +55,7 @@ public abstract class AppTest : IDisposable
 
     protected static string List(params string[] files) => "<files>" + string.Concat(files.Select(f => "<file>" + f + "</file>")) + "</files>";
 
-    /// <summary>The content of the issue on downloads, with a bundle and a video.</summary>
+    /// <summary>The server's content lists and files, with a bundle and a video.</summary>
     protected void ServeContent()
     {
         Serve("version.txt", "online");
