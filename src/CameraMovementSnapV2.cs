@@ -411,8 +411,8 @@ public class CameraMovementSnapV2 : MonoBehaviour
             int unpairedPositions = SlidexValues.Length - Slides.Length;
             for (int i = 0; i < Slides.Length; i++)
             {
-                // unpairedPositions / 2 is integer division. For example, 17 positions and 15 slides give an
-                // offset of 1, so Slides[0] pairs with slide 1.
+                // unpairedPositions / 2 is integer division. For example, 17 positions and 15
+                // slides give an offset of 1, so Slides[0] pairs with slide 1.
                 if (Mathf.Abs(activeSlide - (i + Mathf.RoundToInt(unpairedPositions / 2))) < 2)
                 {
                     Slides[i].SetActive(true);
